@@ -1,4 +1,5 @@
 using System;
+using SelviTia.Interfaces;
 
 namespace Raptor
 {
@@ -10,6 +11,31 @@ namespace Raptor
         public unsafe Flash(IClient* client)
         {
             this.client_ = client;
+            client->Listen(Receive);
+        }
+
+        /// <summary>
+        /// Connects to the module at the given addresses through the client and reflashes it with
+        /// the package, reporting each step to progress.
+        /// </summary>
+        public void Reflash(int toolAddress, int ecuAddress, String packageFileName, EventHandler<ReflashEventArgs> progress)
+        {
+            DisposeRil();
+            ril_ = new RaptorInterfaceLibrary.RIL();
+            ril_.NewProtocolMessage += Transmit;
+            ril_.ReflashMessage += progress;
+            ril_.Connect(toolAddress, ecuAddress, 1);
+            ril_.Reflash(packageFileName);
+        }
+
+        private unsafe void Transmit(object sender, ProtocolMessageEventArgs frame)
+        {
+            client_->Transmit(frame);
+        }
+
+        private void Receive(object sender, ProtocolMessageEventArgs frame)
+        {
+            this.ril_?.AcceptProtocolMessage(frame.ID, frame.Extended, frame.Data, frame.MessageLength);
         }
 
         private void DisposeRil()
