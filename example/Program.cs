@@ -25,7 +25,6 @@ namespace Example
                 ril.Connect(0xF5, 0x10, 2);
                 ril.Reflash(args[0]);
                 ril.Connect(0xF5, 0x10, 2);
-                Console.WriteLine("{0} {1}", ril.SwIdTxt, ril.CalIdTxt);
                 foreach (String name in ril.GetSignals().Keys)
                     Console.WriteLine("{0} = {1}", name, ril.GetSignalValue(name).Value);
                 if (args.Length >= 3)

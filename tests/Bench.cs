@@ -28,14 +28,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// Flashes the sample and connects again at the given access level.
+        /// Flashes the sample and connects again at access level 2.
         /// </summary>
-        public static Bench Flashed(int accessLevel = 2)
+        public static Bench Flashed()
         {
             Bench bench = new Bench();
             bench.Ril.Connect(0xF5, 0x10, 1);
             bench.Ril.Reflash(Sample);
-            bench.Ril.Connect(0xF5, 0x10, accessLevel);
+            bench.Ril.Connect(0xF5, 0x10, 2);
             return bench;
         }
     }

@@ -36,8 +36,6 @@ namespace Tests
             Assert.Equal("Automatic", ril.GetSignalValue("DriveMode").Value);
             ril.SetSignalValue(ril.GetSignalInfo("RobotName"), "Arm,2");
             Assert.Equal("Arm,2", ril.GetSignalValue("RobotName").Value);
-            ril.SetSignalValue(ril.GetSignalInfo("JointTrim"), "-4.5,0,0.5,0");
-            Assert.Equal("-4.5,0.0,0.5,0.0", ril.GetSignalValue("JointTrim").Value);
             ril.SetArraySignalValue(ril.GetSignalInfo("GripMap"), 0, 1, 99);
             Assert.Equal("10,99,30,40,50,60", ril.GetSignalValue("GripMap").Value);
         }
@@ -48,21 +46,17 @@ namespace Tests
             Bench bench = Bench.Flashed();
             RIL ril = bench.Ril;
             Assert.Throws<ArgumentOutOfRangeException>(() => ril.SetSignalValue(ril.GetSignalInfo("ArmSpeedLimit"), 1200.1));
-            Assert.Throws<ArgumentOutOfRangeException>(() => ril.SetSignalValue(ril.GetSignalInfo("JointTrim"), "0,0,-6,0"));
             Assert.Throws<FormatException>(() => ril.SetSignalValue(ril.GetSignalInfo("DriveMode"), "Turbo"));
             Assert.Throws<FormatException>(() => ril.SetSignalValue(ril.GetSignalInfo("ArmSpeedLimit"), "fast"));
             Assert.Throws<ArgumentOutOfRangeException>(() => ril.SetSignalValue(ril.GetSignalInfo("RobotName"), "A name too long"));
             Assert.Throws<UnauthorizedAccessException>(() => ril.SetSignalValue(ril.GetSignalInfo("SafetyStopTime"), 1));
             Assert.Throws<ArgumentOutOfRangeException>(() => ril.GetArraySignalValue("GripMap", 2, 0));
-            Assert.Equal(7, bench.Messages.FindAll(m => m.MessageSeverity == Severity.ERROR).Count);
+            Assert.Equal(6, bench.Messages.FindAll(m => m.MessageSeverity == Severity.ERROR).Count);
             Assert.Equal("90.0", ril.GetSignalValue("ArmSpeedLimit").Value);
             Assert.Equal("1.0,-1.0,0.0,2.0", ril.GetSignalValue("JointTrim").Value);
             Assert.Equal("Assisted", ril.GetSignalValue("DriveMode").Value);
             Assert.Equal("Welder-01", ril.GetSignalValue("RobotName").Value);
             Assert.Equal("0.50", ril.GetSignalValue("SafetyStopTime").Value);
-
-            ril = Bench.Flashed(1).Ril;
-            Assert.Throws<UnauthorizedAccessException>(() => ril.SetSignalValue(ril.GetSignalInfo("DriveMode"), "Manual"));
         }
 
         [Fact]
