@@ -40,7 +40,7 @@ namespace Raptor
 
         private void DisposeRil()
         {
-            (ril_ as IDisposable)?.Dispose();
+            ril_?.Dispose();
             // Clearing the field makes a second disposal, and any later Cancel, do nothing.
             ril_ = null;
         }
